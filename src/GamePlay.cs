@@ -753,7 +753,9 @@ public class GamePlay : MonoBehaviour
         {
             foreach( Transform child in m_ViewGoods.transform )
             {
-                child.GetComponent<BarGoods>().ResetImages();
+                // The title image is a child of m_ViewGoods too, and has no BarGoods.
+                if( child.gameObject != m_ImageGoodsTitle )
+                    child.GetComponent<BarGoods>().ResetImages();
             }
         }
     }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 public class MyDBNet : MonoBehaviour {
 
-    string m_ServerUrl = "https://boss.shopserver.example/";    
+    public string m_ServerUrl = "https://boss.shopserver.example/";    
     public static string m_CmdPattern = string.Empty;
     public static string m_MacAddress = string.Empty;
 
