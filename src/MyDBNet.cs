@@ -427,9 +427,10 @@ public class MyDBNet : MonoBehaviour {
                 }
             }            
 
-            // Options are appended to whatever the dropdown already holds, and shops are added to
-            // m_CShopList without clearing it, so a second ShopList reply lists them twice.
+            // Options are appended to the dropdown, which PhpGetShopList cleared, and m_CShopList is
+            // cleared here first, so dropdown entry k stays m_CShopList[k-1] after another sign-in.
             if (bSucc) {
+                GamePlay.m_CShopList.Clear();
                 List<string> strlist = new List<string>();
                 strlist.Add("전체 업소");                
                 list = doc.GetElementsByTagName("list");
