@@ -14,7 +14,7 @@ public static class EncryptedPlayerPrefs
     /// <summary>Must run before any other member.</summary>
     public static void PrepareUse()
     {
-        m_Key = SHA256.HashData(Encoding.UTF8.GetBytes("EncryptedPlayerPrefs:" + AppContext.BaseDirectory));
+        m_Key = SHA256.HashData(Encoding.UTF8.GetBytes("EncryptedPlayerPrefs"));
     }
 
     static string HashedKey(string key)
