@@ -233,6 +233,16 @@ namespace UnityEngine
             string path = parts.Length > 1 ? parts[1] : string.Empty;
             string arg = parts.Length > 2 ? parts[2] : string.Empty;
             GameObject go = path.Length > 0 ? Find(path) : null;
+
+            void Use<T>(Action<T> act)
+            {
+                T component = go == null ? default : go.GetComponent<T>();
+                if (component == null)
+                    Console.WriteLine(verb + ": no active " + typeof(T).Name + " at " + path);
+                else
+                    act(component);
+            }
+
             try
             {
                 switch (verb)
@@ -254,35 +264,26 @@ namespace UnityEngine
                         PrintScreen();
                         break;
                     case "click":
-                        Button button = go?.GetComponent<Button>();
-                        if (button == null || !button.interactable)
-                            Console.WriteLine("click: no active, interactable Button at " + path);
-                        else
-                            button.onClick.Invoke();
+                        Use<Button>(b =>
+                        {
+                            if (b.interactable)
+                                b.onClick.Invoke();
+                            else
+                                Console.WriteLine("click: the Button at " + path + " is not interactable");
+                        });
                         break;
                     case "type":
-                        InputField field = go?.GetComponent<InputField>();
-                        if (field == null)
-                            Console.WriteLine("type: no active InputField at " + path);
-                        else
-                            field.text = arg;
+                        Use<InputField>(f => f.text = arg);
                         break;
                     case "choose":
-                        Dropdown dropdown = go?.GetComponent<Dropdown>();
-                        if (dropdown == null)
-                            Console.WriteLine("choose: no active Dropdown at " + path);
-                        else
-                            dropdown.value = int.Parse(arg);
+                        Use<Dropdown>(d => d.value = int.Parse(arg));
                         break;
                     case "scroll":
-                        ScrollRect scroll = go?.GetComponent<ScrollRect>();
-                        if (scroll == null)
-                            Console.WriteLine("scroll: no active ScrollRect at " + path);
-                        else
+                        Use<ScrollRect>(r =>
                         {
-                            scroll.content.anchoredPosition = new Vector2(scroll.content.anchoredPosition.x, float.Parse(arg, CultureInfo.InvariantCulture));
-                            scroll.onValueChanged.Invoke(scroll.content.anchoredPosition);
-                        }
+                            r.content.anchoredPosition = new Vector2(r.content.anchoredPosition.x, float.Parse(arg, CultureInfo.InvariantCulture));
+                            r.onValueChanged.Invoke(r.content.anchoredPosition);
+                        });
                         break;
                     default:
                         Console.WriteLine("unknown command: " + line);
