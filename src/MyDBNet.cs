@@ -215,8 +215,9 @@ public class MyDBNet : MonoBehaviour {
 
         //죽은 wwww 오류 체크.
         if (www.isDone && (www.error == null)) {
-            m_MyImageList[n].m_Image   = www.texture;
-            m_MyImageList[n].m_Sprite  = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D tex = www.texture;
+            m_MyImageList[n].m_Image   = tex;
+            m_MyImageList[n].m_Sprite  = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         }
 
         m_MyImageList[n].m_bNeedUpdate = false;
@@ -347,7 +348,12 @@ public class MyDBNet : MonoBehaviour {
             bool bProcessed = true;
 
             if (www.isDone && (www.error == null)) {
-                bProcessed = DBNetCompleteProcessComplete(true, www.text);
+                try {
+                    bProcessed = DBNetCompleteProcessComplete(true, www.text);
+                } catch (XmlException) {
+                    // A reply that is not well-formed XML, such as an error page, is a failed request.
+                    bProcessed = DBNetCompleteProcessComplete(false);
+                }
             } else {
                 bProcessed = DBNetCompleteProcessComplete(false);
             }
@@ -383,7 +389,7 @@ public class MyDBNet : MonoBehaviour {
 
         XmlDocument doc = new XmlDocument();
         // With no resolver set, external DTDs and entities are not fetched while the server text
-        // is parsed. LoadXml still throws on malformed text, and nothing here catches it.
+        // is parsed. LoadXml throws on malformed text; DBRequestSubEnum then handles the reply as failed.
         doc.XmlResolver = null;
         doc.LoadXml(str);        
 

@@ -49,10 +49,12 @@ public sealed class Desk
     /// <summary>The server's order, as its data file holds it now.</summary>
     public XElement Order(string odIdx) => XDocument.Load(DataFile).Descendants("order").Single(o => (string)o.Attribute("od_idx") == odIdx);
 
-    public void Start()
+    /// <summary>Starts the server and the desk by start.sh, or the desk alone against another server.</summary>
+    public void Start(string serverUrl = null)
     {
         output.Clear();
-        var info = new ProcessStartInfo("bash", $"\"{Root}/start.sh\" data.xml {Port}")
+        var info = new ProcessStartInfo(serverUrl == null ? "bash" : "dotnet", serverUrl == null
+            ? $"\"{Root}/start.sh\" data.xml {Port}" : $"\"{Root}/src/bin/Debug/net10.0/OrderDesk.dll\" {serverUrl}")
         {
             WorkingDirectory = Dir,
             RedirectStandardInput = true,

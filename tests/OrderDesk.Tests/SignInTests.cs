@@ -1,3 +1,5 @@
+using System.Net;
+
 namespace OrderDesk.Tests;
 
 /// <summary>Jobs 1, 2, 3, 12, 13 and 14: start-up, sign in, auto-login, sign out, links, message box.</summary>
@@ -52,6 +54,32 @@ public class SignInTests
         Assert.Contains("PanelMsgbox/TextMsg [Text] 아이디 또는 비밀번호가 일치하지 않습니다.", refused);
         Assert.Contains("PanelLogin/ButtonLogin [Button] on", refused);
         Assert.DoesNotContain("---parse---LoginCheck", output);
+    }
+
+    [Fact]
+    public void SignIn_FailsOnAReplyThatIsNotXml_AndTheNextTryIsSent()
+    {
+        var desk = new Desk();
+        using var page = new HttpListener();
+        page.Prefixes.Add($"http://127.0.0.1:{desk.Port}/");
+        page.Start();
+        int requests = 0;
+        Task.Run(() =>
+        {
+            while (page.IsListening)
+            {
+                HttpListenerContext ctx = page.GetContext();
+                Interlocked.Increment(ref requests);
+                ctx.Response.OutputStream.Write("<html><body>Server error"u8);
+                ctx.Response.Close();
+            }
+        });
+        desk.Start($"http://127.0.0.1:{desk.Port}/");
+        desk.Send(Desk.SignIn().Concat(new[] { "screen", "click ButtonLogin", "wait 2", "screen" }).ToArray());
+        string output = desk.Finish();
+        Assert.Equal(2, requests);
+        Assert.Contains("PanelLogin/ButtonLogin [Button] on", Desk.Screen(output, 1));
+        Assert.Contains("PanelLogin/ButtonLogin [Button] on", Desk.Screen(output, 2));
     }
 
     [Fact]
