@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -42,26 +43,13 @@ public static class Scene
         return sprite;
     }
 
-    static GameObject FindIn(GameObject scope, string name)
-    {
-        if (scope.name == name)
-            return scope;
-        foreach (Transform child in scope.transform)
-        {
-            GameObject found = FindIn(child.gameObject, name);
-            if (found != null)
-                return found;
-        }
-        return null;
-    }
-
     /// <summary>Sets each unset GameObject field m_X of the script to the object named X within scope.</summary>
     static void Fill(Component script, GameObject scope)
     {
         foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             if (field.FieldType == typeof(GameObject) && field.GetValue(script) == null && field.Name.StartsWith("m_"))
-                field.SetValue(script, FindIn(scope, field.Name.Substring(2)));
+                field.SetValue(script, Player.Tree(scope).FirstOrDefault(go => go.name == field.Name.Substring(2)));
         }
     }
 

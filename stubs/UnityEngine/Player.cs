@@ -91,7 +91,8 @@ namespace UnityEngine
             destroyed.Clear();
         }
 
-        static IEnumerable<GameObject> Tree(GameObject go) => new[] { go }.Concat(go.transform.children.SelectMany(c => Tree(c.gameObject)));
+        /// <summary>The object and all below it, each before its children.</summary>
+        internal static IEnumerable<GameObject> Tree(GameObject go) => new[] { go }.Concat(go.transform.children.SelectMany(c => Tree(c.gameObject)));
 
         static bool InScene(GameObject go)
         {
