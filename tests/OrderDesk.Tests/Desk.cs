@@ -38,6 +38,9 @@ public sealed class Desk
 
     public static string Day(int daysFromToday) => DateTime.Today.AddDays(daysFromToday).ToString("yyyy-MM-dd");
 
+    /// <summary>The order number that the desk shows for an order of that day.</summary>
+    public static string OdNum(int daysFromToday, string odIdx) => "D" + Day(daysFromToday).Replace("-", "") + odIdx;
+
     static string FindRoot()
     {
         string dir = AppContext.BaseDirectory;
@@ -87,6 +90,13 @@ public sealed class Desk
             Thread.Sleep(100);
         Assert.Contains(text, Output);
         return Output;
+    }
+
+    /// <summary>Waits up to 5 s until done() holds, as for what the printer helper writes.</summary>
+    public static void WaitUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 50 && !done(); i++)
+            Thread.Sleep(100);
     }
 
     /// <summary>Ends the input and waits for the program; returns all it printed.</summary>

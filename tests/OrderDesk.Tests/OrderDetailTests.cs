@@ -61,7 +61,7 @@ public class OrderDetailTests
         Assert.Single(File.ReadAllLines(Path.Combine(desk.Dir, "server.log")), l => l.Contains("cmk043_order_ok.php"));
         string accepted = Desk.Screen(output, 2);
         Assert.Contains("PanelOrderComplete/TextListCount [Text] 주문건수 : 2 건", accepted);
-        Assert.Contains("PanelOrderComplete/ScrollView/Viewport/Content/BarOrder(Clone)/TextOdNum [Text] D" + Desk.Day(0).Replace("-", "") + "1001", accepted);
+        Assert.Contains("PanelOrderComplete/ScrollView/Viewport/Content/BarOrder(Clone)/TextOdNum [Text] " + Desk.OdNum(0, "1001"), accepted);
     }
 
     [Fact]
@@ -76,7 +76,7 @@ public class OrderDetailTests
         Assert.Single(File.ReadAllLines(Path.Combine(desk.Dir, "server.log")), l => l.Contains("cmk045_order_cancel.php"));
         string cancelled = Desk.Screen(output, 2);
         Assert.Contains("PanelOrderCancel/TextListCount [Text] 주문건수 : 2 건", cancelled);
-        Assert.Contains("PanelOrderCancel/ScrollView/Viewport/Content/BarOrder(Clone)/TextOdNum [Text] D" + Desk.Day(0).Replace("-", "") + "1002", cancelled);
+        Assert.Contains("PanelOrderCancel/ScrollView/Viewport/Content/BarOrder(Clone)/TextOdNum [Text] " + Desk.OdNum(0, "1002"), cancelled);
     }
 
     [Fact]
@@ -87,20 +87,18 @@ public class OrderDetailTests
         desk.Start();
         desk.Send(Open("ButtonOrder").Concat(new[] { "click ButtonPrint", "click ButtonPrint", "screen" }).ToArray());
         Assert.Contains("PanelMsgbox/TextMsg [Text] 인쇄중입니다. 잠시후에 다시 시도해주세요.", Desk.Screen(desk.WaitFor("> screen")));
-        for (int i = 0; i < 50 && !File.Exists(paper); i++)
-            Thread.Sleep(100);
+        Desk.WaitUntil(() => File.Exists(paper));
         string[] receipt = File.ReadAllLines(paper);
         desk.Send("click ButtonOrderComplete", "click BarOrder(Clone)", "wait 1", "click ButtonPrint", "wait 3");
         desk.WaitFor("> wait 3");
-        for (int i = 0; i < 50 && File.ReadAllLines(paper).Length == receipt.Length; i++)
-            Thread.Sleep(100);
+        Desk.WaitUntil(() => File.ReadAllLines(paper).Length != receipt.Length);
         desk.Finish();
         string[] stamp = File.ReadAllLines(paper).Skip(receipt.Length).ToArray();
 
         Assert.Equal("N60", receipt[0]);
         Assert.Equal("0L2즉시결제(카드)", receipt[1]);
         string text = string.Join("\n", receipt);
-        Assert.Contains("0L0주문번호: D" + Desk.Day(0).Replace("-", "") + "1001\nN60", text);
+        Assert.Contains("0L0주문번호: " + Desk.OdNum(0, "1001") + "\nN60", text);
         Assert.Contains("0L1반반치킨(후라이드+양념) \n2R11\n3R121,000\nN60\n0L1순살 큰사이즈\nN60\n0L0순살변경\nN60\n0L0소스추가\n", text);
         Assert.Contains("0L1양념치킨\n2R12\n3R134,000\n", text);
         Assert.Contains("0L1추가배달료\n3R11,000\n", text);

@@ -7,15 +7,15 @@ public class OrderListTests
 {
     const string Content = "/ScrollView/Viewport/Content/BarOrder(Clone)/TextOdNum [Text] ";
 
-    static string OdNum(int daysFromToday, string odIdx) => "D" + Desk.Day(daysFromToday).Replace("-", "") + odIdx;
-
     /// <summary>Commands that pick a day on the calendar that ButtonDate1 or ButtonDate2 opens on `shown`.</summary>
     static string[] Pick(string dateButton, DateTime shown, DateTime day)
     {
         int months = (shown.Year - day.Year) * 12 + shown.Month - day.Month;
-        int cell = (int)new DateTime(day.Year, day.Month, 1).DayOfWeek + day.Day - 1;
-        return new[] { "click " + dateButton }.Concat(Enumerable.Repeat("click ButtonPreMonth", months)).Append($"click Body/Button{cell}").ToArray();
+        return new[] { "click " + dateButton }.Concat(Enumerable.Repeat("click ButtonPreMonth", months)).Append($"click Body/Button{Cell(day)}").ToArray();
     }
+
+    /// <summary>The calendar button that shows the day in its month.</summary>
+    static int Cell(DateTime day) => (int)new DateTime(day.Year, day.Month, 1).DayOfWeek + day.Day - 1;
 
     [Fact]
     public void Shops_AChosenShopListsOnlyItsOrders_AndAllShopsListsEvery()
@@ -24,10 +24,10 @@ public class OrderListTests
             "choose DropdownShop 0", "click ButtonSearch", "wait 1", "screen" }).ToArray());
         string one = Desk.Screen(output, 1), all = Desk.Screen(output, 2);
         Assert.Contains("PanelOrder/TextListCount [Text] 주문건수 : 1 건", one);
-        Assert.Contains("PanelOrder" + Content + OdNum(0, "1001"), one);
+        Assert.Contains("PanelOrder" + Content + Desk.OdNum(0, "1001"), one);
         Assert.DoesNotContain("행복피자", one.Replace("DropdownShop [Dropdown 1] 전체 업소 | 행복치킨 본점 | 행복피자 역삼점", ""));
         Assert.Contains("PanelOrder/TextListCount [Text] 주문건수 : 2 건", all);
-        Assert.Contains("PanelOrder" + Content + OdNum(0, "1002"), all);
+        Assert.Contains("PanelOrder" + Content + Desk.OdNum(0, "1002"), all);
     }
 
     [Fact]
@@ -43,21 +43,21 @@ public class OrderListTests
         Assert.Equal(2, pending.Split("TextStatus [Text] 주문신청").Length - 1);
         string accepted = Desk.Screen(output, 2);
         Assert.Contains("PanelOrderComplete/TextListCount [Text] 주문건수 : 1 건", accepted);
-        Assert.Contains("PanelOrderComplete" + Content + OdNum(-1, "1003"), accepted);
+        Assert.Contains("PanelOrderComplete" + Content + Desk.OdNum(-1, "1003"), accepted);
         Assert.Contains("TextStatus [Text] 접수완료", accepted);
         Assert.DoesNotContain("PanelOrder/", accepted);
         string delivered = Desk.Screen(output, 3);
         Assert.Contains("PanelDeliveryComplete/TextListCount [Text] 주문건수 : 10 건", delivered);
         Assert.Contains("PanelDeliveryComplete/TextListPrice [Text] 주문금액 : 236,000 원", delivered);
         Assert.Equal(8, delivered.Split("TextStatus [Text] 배달완료").Length - 1);
-        Assert.DoesNotContain(OdNum(-1, "1013"), delivered);
+        Assert.DoesNotContain(Desk.OdNum(-1, "1013"), delivered);
         string scrolled = Desk.Screen(output, 4);
         Assert.Equal(8, scrolled.Split("TextStatus [Text] 배달완료").Length - 1);
-        Assert.Contains("PanelDeliveryComplete" + Content + OdNum(-1, "1013"), scrolled);
-        Assert.DoesNotContain(OdNum(0, "1004"), scrolled);
+        Assert.Contains("PanelDeliveryComplete" + Content + Desk.OdNum(-1, "1013"), scrolled);
+        Assert.DoesNotContain(Desk.OdNum(0, "1004"), scrolled);
         string cancelled = Desk.Screen(output, 5);
         Assert.Contains("PanelOrderCancel/TextListPrice [Text] 주문금액 : 22,000 원", cancelled);
-        Assert.Contains("PanelOrderCancel" + Content + OdNum(-1, "1014"), cancelled);
+        Assert.Contains("PanelOrderCancel" + Content + Desk.OdNum(-1, "1014"), cancelled);
         Assert.Contains("TextStatus [Text] 주문취소", cancelled);
     }
 
@@ -117,13 +117,12 @@ public class OrderListTests
     public void Calendar_OpensOnItsDate_MovesByMonths_AndSetsThePickedDay()
     {
         DateTime today = DateTime.Today, last = today.AddMonths(-1), next = today.AddMonths(1);
-        int todayCell = (int)new DateTime(today.Year, today.Month, 1).DayOfWeek + today.Day - 1;
         string output = new Desk().Run(Desk.SignIn().Concat(new[] { "click ButtonDate2", "screen", "click ButtonPreMonth", "screen",
             "click ButtonNextMonth", "click ButtonNextMonth", "screen" }).Concat(Pick("ButtonDate2", next, today.AddDays(-1)).Skip(1)).Append("screen").ToArray());
         string opened = Desk.Screen(output, 1);
         Assert.Contains($"SimpleCalendar/TextYear [Text] {today.Year}년", opened);
         Assert.Contains($"SimpleCalendar/TextMonth [Text] {today.Month}월", opened);
-        Assert.Contains($"SimpleCalendar/Body/Button{todayCell}/Text [Text] {today.Day} #FFFF00", opened);
+        Assert.Contains($"SimpleCalendar/Body/Button{Cell(today)}/Text [Text] {today.Day} #FFFF00", opened);
         Assert.Equal(1, opened.Split("#FFFF00").Length - 1);
         Assert.Contains($"SimpleCalendar/TextMonth [Text] {last.Month}월", Desk.Screen(output, 2));
         Assert.Contains($"SimpleCalendar/TextMonth [Text] {next.Month}월", Desk.Screen(output, 3));

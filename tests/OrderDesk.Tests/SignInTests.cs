@@ -7,12 +7,6 @@ public class SignInTests
 {
     const string Shops1 = "DropdownShop [Dropdown 0] 전체 업소 | 행복치킨 본점 | 행복피자 역삼점";
 
-    static void WaitForFile(string path)
-    {
-        for (int i = 0; i < 50 && !File.Exists(path); i++)
-            Thread.Sleep(100);
-    }
-
     [Fact]
     public void StartUp_AsksForTheIdWhenNothingIsSaved_SignsInWithSavedOnes_AndLaunchesThePrinter()
     {
@@ -22,7 +16,7 @@ public class SignInTests
         Assert.Contains("PanelLogin/InputFieldId [InputField] \n", screen);
         Assert.Contains("PanelLogin/ButtonCheckAutoLogin [Image] SprCheckAutoLoginOn", screen);
         Assert.Contains("PanelMsgbox/TextMsg [Text] 아이디를 입력해주세요.", screen);
-        WaitForFile(Path.Combine(desk.Dir, "paper.txt"));
+        Desk.WaitUntil(() => File.Exists(Path.Combine(desk.Dir, "paper.txt")));
         Assert.Equal("a receipt left for the printer\n", File.ReadAllText(Path.Combine(desk.Dir, "paper.txt")));
 
         desk.Run(Desk.SignIn());
