@@ -856,8 +856,8 @@ public class MyDBNet : MonoBehaviour {
 
                             foreach (XmlNode xn in cnode.ChildNodes) {
                                 if (xn.Name == "data") {
-                                    COrderViewGoods oig = LoadCOrderViewGoods(doc, xn);
-                                    ov.m_COrderViewGoodsList.Add(oig);
+                                    COrderViewGoods orderViewGoods = LoadCOrderViewGoods(doc, xn);
+                                    ov.m_COrderViewGoodsList.Add(orderViewGoods);
                                 }
                             }
                         }
@@ -876,84 +876,84 @@ public class MyDBNet : MonoBehaviour {
     }
 
     COrderViewGoods LoadCOrderViewGoods(XmlDocument xmlDoc, XmlNode xnode) {
-        COrderViewGoods coiginfo = new COrderViewGoods();
+        COrderViewGoods orderViewGoods = new COrderViewGoods();
 
         foreach (XmlElement pn in xnode) {
 
             if (pn.Name == "odl_idx") {
-                coiginfo.odl_idx = pn.InnerText;
+                orderViewGoods.odl_idx = pn.InnerText;
             }
 
             if (pn.Name == "od_idx") {
-                coiginfo.od_idx = pn.InnerText;
+                orderViewGoods.od_idx = pn.InnerText;
             }
 
             if (pn.Name == "sb_idx") {
-                coiginfo.sb_idx = pn.InnerText;
+                orderViewGoods.sb_idx = pn.InnerText;
             }
 
             if (pn.Name == "odl_regdate") {
-                coiginfo.odl_regdate = pn.InnerText;
+                orderViewGoods.odl_regdate = pn.InnerText;
             }
 
             if (pn.Name == "mb_id") {
-                coiginfo.mb_id = pn.InnerText;
+                orderViewGoods.mb_id = pn.InnerText;
             }
 
             if (pn.Name == "sp_idx") {
-                coiginfo.sp_idx = pn.InnerText;
+                orderViewGoods.sp_idx = pn.InnerText;
             }
 
             if (pn.Name == "st_idx") {
-                coiginfo.st_idx = pn.InnerText;
+                orderViewGoods.st_idx = pn.InnerText;
             }
 
             if (pn.Name == "sm_idx") {
-                coiginfo.sm_idx = pn.InnerText;
+                orderViewGoods.sm_idx = pn.InnerText;
             }
 
             if (pn.Name == "sts_idx") {
-                coiginfo.sts_idx = pn.InnerText;
+                orderViewGoods.sts_idx = pn.InnerText;
             }
 
             if (pn.Name == "sb_name") {
-                coiginfo.sb_name = pn.InnerText;
+                orderViewGoods.sb_name = pn.InnerText;
             }
 
             if (pn.Name == "sb_cnt") {
-                coiginfo.sb_cnt = pn.InnerText;
+                orderViewGoods.sb_cnt = pn.InnerText;
             }
 
             if (pn.Name == "ts_idx") {
-                coiginfo.ts_idx = pn.InnerText;
+                orderViewGoods.ts_idx = pn.InnerText;
             }
 
             if (pn.Name == "sb_timesale_start") {
-                coiginfo.sb_timesale_start = pn.InnerText;
+                orderViewGoods.sb_timesale_start = pn.InnerText;
             }
 
             if (pn.Name == "sb_timesale_end") {
-                coiginfo.sb_timesale_end = pn.InnerText;
+                orderViewGoods.sb_timesale_end = pn.InnerText;
             }
 
             if (pn.Name == "sb_persent") {
-                coiginfo.sb_persent = pn.InnerText;
+                orderViewGoods.sb_persent = pn.InnerText;
             }
 
             if (pn.Name == "sb_status") {
-                coiginfo.sb_status = pn.InnerText;
+                orderViewGoods.sb_status = pn.InnerText;
             }
 
             if (pn.Name == "sm_img") {
-                coiginfo.sm_img = pn.InnerText;
+                orderViewGoods.sm_img = pn.InnerText;
             }
 
             if (pn.Name == "sb_price") {
-                coiginfo.sb_price = pn.InnerText;
+                orderViewGoods.sb_price = pn.InnerText;
             }
 
             if (pn.Name == "sm_img_thumb") {
-                coiginfo.sm_img_thumb = pn.InnerText;
+                orderViewGoods.sm_img_thumb = pn.InnerText;
             }
 
             if (pn.Name == "option") {
@@ -997,14 +997,14 @@ public class MyDBNet : MonoBehaviour {
                             }
                         }
 
-                        coiginfo.m_COrderViewOptionsList.Add(vo);
+                        orderViewGoods.m_COrderViewOptionsList.Add(vo);
                     }
                 }
 
             }
         }
 
-        return coiginfo;
+        return orderViewGoods;
     }
 
     COrderInfoGoods LoadCOrderInfoGoods(XmlDocument xmlDoc, XmlNode xnode) {
