@@ -61,8 +61,7 @@ public class BarGoods : MonoBehaviour
         for (int i = 0; i < nOptionsCount; i++)
         {
             COrderViewOptions opt = orderViewGoods.m_COrderViewOptionsList[i];
-            string sbl_price = opt.sbl_price;
-            AddOption(opt.sbl_name + ": " + GamePlay.GetPrice(sbl_price));
+            AddOption(opt.sbl_name + ": " + GamePlay.GetPrice(opt.sbl_price));
         }
         // Base height 140 fits three option lines; each extra adds one text row, e.g. five options
         // at 40 each give 140 + 2*40 = 220.

@@ -179,7 +179,7 @@ public class MyDBNet : MonoBehaviour {
             string str = null;
 
             for (int n2 = 0; n2 < bytes.Length; n2++) {
-                str += string.Format("{0}", bytes[n2].ToString("X2"));
+                str += bytes[n2].ToString("X2");
 
                 if (n2 != bytes.Length - 1) {
                     str += "-";
@@ -617,7 +617,7 @@ public class MyDBNet : MonoBehaviour {
                                     orderInfo.m_COrderInfoGoodsList.Add(info);
 
                                     //오프라인 표시 갯수
-                                    if ((reqId == "OrderList")) {
+                                    if (reqId == "OrderList") {
                                         if ((info.od_status != "1") && (info.od_status != "2")) {
                                             n2++;
                                             if (n2 >= GamePlay.m_MaxLimitList) {
@@ -1276,7 +1276,7 @@ public class MyDBNet : MonoBehaviour {
             }
 
             if (req_id == "OrderList") {
-                Debug.Log("dt===" + GamePlay.m_Date1.ToString());
+                Debug.Log("dt===" + GamePlay.m_Date1);
                 Camera.main.GetComponent<GamePlay>().ShowPanelLock(false); // stop WaitAnimation
                 Camera.main.GetComponent<GamePlay>().GetOrderListComplete();
                 if (!bSucc) {

@@ -60,26 +60,22 @@ public class PanelOrderInfo : MonoBehaviour
 	
 	public void SetSearchDate1( string str )
 	{
-		Text m_TextMsg = m_ButtonDate1.transform.GetChild(0).GetComponent<Text>();
-		m_TextMsg.text = str;
+		m_ButtonDate1.transform.GetChild(0).GetComponent<Text>().text = str;
 	}
 	
 	public string GetSearchDate1()
 	{
-		Text m_TextMsg = m_ButtonDate1.transform.GetChild(0).GetComponent<Text>();
-		return m_TextMsg.text;
+		return m_ButtonDate1.transform.GetChild(0).GetComponent<Text>().text;
 	}
 	
 	public void SetSearchDate2( string str )
 	{
-		Text m_TextMsg = m_ButtonDate2.transform.GetChild(0).GetComponent<Text>();
-		m_TextMsg.text = str;
+		m_ButtonDate2.transform.GetChild(0).GetComponent<Text>().text = str;
 	}
 	
 	public string GetSearchDate2()
 	{
-		Text m_TextMsg = m_ButtonDate2.transform.GetChild(0).GetComponent<Text>();
-		return m_TextMsg.text;
+		return m_ButtonDate2.transform.GetChild(0).GetComponent<Text>().text;
 	}
 	
 	/// <summary>
