@@ -2,7 +2,7 @@ using System.Xml.Linq;
 
 namespace OrderDesk.Tests;
 
-/// <summary>Job 11: the new-order popup, its alert clip, its buttons and the poll for new orders.</summary>
+/// <summary>The new-order popup, its alert clip, its buttons and the poll for new orders.</summary>
 public class AlertTests
 {
     static int Plays(string output) => output.Split("PlayOneShot WavPopup").Length - 1;

@@ -1,6 +1,6 @@
 namespace OrderDesk.Tests;
 
-/// <summary>Jobs 7 to 10: the order detail, accepting, rejecting and printing.</summary>
+/// <summary>The order detail, accepting, rejecting and printing.</summary>
 public class OrderDetailTests
 {
     const string Goods = "PanelOrderDetail/ScrollView/Content/ViewGoods/BarGoods(Clone)/";

@@ -2,7 +2,7 @@ using System.Xml.Linq;
 
 namespace OrderDesk.Tests;
 
-/// <summary>Jobs 4, 5 and 6: the shop filter, the order lists and their search, the calendar.</summary>
+/// <summary>The shop filter, the order lists and their search, the calendar.</summary>
 public class OrderListTests
 {
     const string Content = "/ScrollView/Viewport/Content/BarOrder(Clone)/TextOdNum [Text] ";

@@ -2,7 +2,7 @@ using System.Net;
 
 namespace OrderDesk.Tests;
 
-/// <summary>Jobs 1, 2, 3, 12, 13 and 14: start-up, sign in, auto-login, sign out, links, message box.</summary>
+/// <summary>Start-up, sign in, auto-login, sign out, links, message box.</summary>
 public class SignInTests
 {
     const string Shops1 = "DropdownShop [Dropdown 0] 전체 업소 | 행복치킨 본점 | 행복피자 역삼점";
